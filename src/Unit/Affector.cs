@@ -113,7 +113,7 @@ namespace Game.Unit
 			}
 			this.OnFinish.Invoke();
 			// The object is destroyed once ReadyToDestroy holds.
-			yield return new WaitWhile(() => ReadyToDestroy);
+			yield return new WaitUntil(() => ReadyToDestroy);
 			UnityEngine.Object.Destroy(base.gameObject);
 			yield break;
 		}

@@ -36,9 +36,6 @@ namespace Game.Unit
 			this.visible = true;
 		}
 
-		/// <summary>
-		/// The delay argument is not used; hiding happens at once.
-		/// </summary>
 		public void Hide(float delay = 0f)
 		{
 			if (!this.initialized)
@@ -50,7 +47,7 @@ namespace Game.Unit
 				return;
 			}
 			this.visible = false;
-			this.HideDelayed();
+			base.Invoke("HideDelayed", delay);
 		}
 
 		private void HideDelayed()
