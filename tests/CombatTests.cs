@@ -27,11 +27,19 @@ namespace Tests
 			this.player = GameInfo.PlayerUnit.UnitController;
 		}
 
-		private BulletBase Shoot(BulletController bullets, Vector3 from, float speed, float range = 100f)
+		private T Launch<T>(T bullet, float z, float speed, float range = 100f, Weapon weapon = null) where T : BulletBase
 		{
-			BulletBase bullet = bullets.GetBullet();
-			bullet.Launch(from, new Vector3(0f, 0f, 1f), 1, this.player.Team, speed, range, this.weapon, this.player);
+			bullet.Launch(new Vector3(0f, 0f, z), new Vector3(0f, 0f, 1f), 1, this.player.Team, speed, range, weapon ?? this.weapon, this.player);
 			return bullet;
+		}
+
+		// Still shown after the first span of frames, hidden after the second.
+		private static void AssertHidesBetween(Component shown, float before, float after)
+		{
+			Engine.Play(before);
+			Assert.True(shown.gameObject.activeSelf);
+			Engine.Play(after);
+			Assert.False(shown.gameObject.activeSelf);
 		}
 
 		private static BulletGrenade Grenade(BulletController grenades, string field = null, object value = null)
@@ -70,7 +78,7 @@ namespace Tests
 		{
 			UnitController far = Scene.Unit(1, new Vector3(0f, 0f, 12f)).UnitController;
 			UnitController near = Scene.Unit(1, new Vector3(0f, 0f, 6f)).UnitController;
-			this.Shoot(Scene.Bullets<BulletBase>(), Vector3.zero, 1000f);
+			this.Launch(Scene.Bullets<BulletBase>().GetBullet(), 0f, 1000f);
 			Engine.Play(0.1f);
 			Assert.Equal(70f, near.Health);
 			Assert.Equal(100f, far.Health);
@@ -81,11 +89,11 @@ namespace Tests
 		{
 			UnitController enemy = Scene.Unit(1, new Vector3(0f, 0f, 10f)).UnitController;
 			BulletController bullets = Scene.Bullets<BulletBase>();
-			this.Shoot(bullets, new Vector3(0f, 0f, -3f), 50f);
+			this.Launch(bullets.GetBullet(), -3f, 50f);
 			Engine.Play(0.5f);
 			Assert.Equal(70f, enemy.Health);
 			UnitController mate = Scene.Unit(0, new Vector3(0f, 0f, 5f)).UnitController;
-			this.Shoot(bullets, new Vector3(0f, 0f, -3f), 50f);
+			this.Launch(bullets.GetBullet(), -3f, 50f);
 			Engine.Play(0.5f);
 			Assert.Equal(100f, mate.Health);
 			Assert.Equal(70f, enemy.Health);
@@ -103,11 +111,11 @@ namespace Tests
 			DestroyableObjectCollider part = shield.AddComponent<DestroyableObjectCollider>();
 			Engine.Set(part, "destroyableObject", enemy);
 			BulletController bullets = Scene.Bullets<BulletBase>();
-			this.Shoot(bullets, Vector3.zero, 50f);
+			this.Launch(bullets.GetBullet(), 0f, 50f);
 			Engine.Play(0.5f);
 			Assert.Equal(100f, enemy.Health);
 			Engine.Set(part, "destroyableObject", this.player);
-			this.Shoot(bullets, Vector3.zero, 50f);
+			this.Launch(bullets.GetBullet(), 0f, 50f);
 			Engine.Play(0.5f);
 			Assert.Equal(70f, enemy.Health);
 		}
@@ -116,17 +124,14 @@ namespace Tests
 		public void BulletHidesAtItsRangeOrAfterFiveSecondsAndIsHandedOutAgainOnceItsTrailFades()
 		{
 			BulletController bullets = Scene.Bullets<BulletBase>();
-			BulletBase first = this.Shoot(bullets, new Vector3(0f, 0f, 2f), 50f, 5f);
+			BulletBase first = this.Launch(bullets.GetBullet(), 2f, 50f, 5f);
 			Engine.Play(0.2f);
 			Assert.False(first.gameObject.activeSelf);
-			BulletBase slow = this.Shoot(bullets, new Vector3(0f, 0f, 2f), 1f);
+			BulletBase slow = this.Launch(bullets.GetBullet(), 2f, 1f);
 			Assert.NotSame(first, slow);
 			Engine.Play(0.3f);
-			Assert.Same(first, this.Shoot(bullets, new Vector3(0f, 0f, 2f), 50f, 5f));
-			Engine.Play(4.6f);
-			Assert.True(slow.gameObject.activeSelf);
-			Engine.Play(0.2f);
-			Assert.False(slow.gameObject.activeSelf);
+			Assert.Same(first, this.Launch(bullets.GetBullet(), 2f, 50f, 5f));
+			AssertHidesBetween(slow, 4.6f, 0.2f);
 		}
 
 		[Fact]
@@ -134,8 +139,7 @@ namespace Tests
 		{
 			UnitController enemy = Scene.Unit(1, new Vector3(0f, 0f, 10f)).UnitController;
 			UnitController far = Scene.Unit(1, new Vector3(0f, 0f, 14f)).UnitController;
-			BulletGrenade grenade = Grenade(Scene.Bullets<BulletGrenade>());
-			grenade.Launch(new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 1f), 1, 0, 10f, 100f, this.weapon, this.player);
+			BulletGrenade grenade = this.Launch(Grenade(Scene.Bullets<BulletGrenade>()), 2f, 10f);
 			Engine.Play(1f);
 			Assert.Equal(70f, enemy.Health);
 			Assert.Equal(100f, far.Health);
@@ -149,18 +153,8 @@ namespace Tests
 			wall.transform.position = new Vector3(0f, 0f, 6f);
 			wall.AddComponent<SphereCollider>();
 			BulletController grenades = Scene.Bullets<BulletGrenade>();
-			BulletGrenade bouncing = Grenade(grenades);
-			bouncing.Launch(new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 1f), 1, 0, 10f, 100f, this.weapon, this.player);
-			Engine.Play(0.8f);
-			Assert.True(bouncing.gameObject.activeSelf);
-			Engine.Play(0.3f);
-			Assert.False(bouncing.gameObject.activeSelf);
-			BulletGrenade still = Grenade(grenades, "timeToExplode", 0.5f);
-			still.Launch(new Vector3(0f, 0f, -3f), new Vector3(0f, 0f, 1f), 1, 0, 0f, 100f, this.weapon, this.player);
-			Engine.Play(0.4f);
-			Assert.True(still.gameObject.activeSelf);
-			Engine.Play(0.2f);
-			Assert.False(still.gameObject.activeSelf);
+			AssertHidesBetween(this.Launch(Grenade(grenades), 2f, 10f), 0.8f, 0.3f);
+			AssertHidesBetween(this.Launch(Grenade(grenades, "timeToExplode", 0.5f), -3f, 0f), 0.4f, 0.2f);
 		}
 
 		[Fact]
@@ -169,7 +163,7 @@ namespace Tests
 			UnitController enemy = Scene.Unit(1, new Vector3(0f, 0f, 4f)).UnitController;
 			BulletGrenade grenade = Grenade(Scene.Bullets<BulletGrenade>(), "timeToExplode", 0.1f);
 			Engine.Set(grenade, "damageObject", Zone<FireObject>(3f));
-			grenade.Launch(new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 1f), 1, 0, 0f, 100f, Scene.Weapon(20f, 1f, 2f), this.player);
+			this.Launch(grenade, 2f, 0f, 100f, Scene.Weapon(20f, 1f, 2f));
 			Engine.Play(1.1f);
 			Assert.InRange(enemy.Health, 79f, 81f);
 			Assert.Equal(100f, this.player.Health);
