@@ -89,11 +89,12 @@ namespace Tests
 		{
 			UnitController enemy = Scene.Unit(1, new Vector3(0f, 0f, 10f)).UnitController;
 			BulletController bullets = Scene.Bullets<BulletBase>();
-			this.Launch(bullets.GetBullet(), -3f, 50f);
+			Vector3 behind = new Vector3(0f, 0f, -3f);
+			bullets.GetBullet().Launch(behind, enemy, 1, 0, 50f, 100f, this.weapon, this.player);
 			Engine.Play(0.5f);
 			Assert.Equal(70f, enemy.Health);
 			UnitController mate = Scene.Unit(0, new Vector3(0f, 0f, 5f)).UnitController;
-			this.Launch(bullets.GetBullet(), -3f, 50f);
+			bullets.GetBullet().Launch(behind, enemy, 1, 0, 50f, 100f, this.weapon, this.player);
 			Engine.Play(0.5f);
 			Assert.Equal(100f, mate.Health);
 			Assert.Equal(70f, enemy.Health);
