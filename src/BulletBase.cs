@@ -229,8 +229,9 @@ namespace Game
 					target = null;
 				}
 			}
-			// The sender never counts as a hit, so the bullet flies through it.
-			return target != this.sender;
+			// The sender never counts as a hit, so the bullet flies through it. A collider with no
+			// target, such as a wall, always counts, even when there is no sender.
+			return target == null || target != this.sender;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Game
@@ -102,10 +103,12 @@ namespace Game
 				return;
 			}
 			Collider[] array = Physics.OverlapSphere(base.transform.position, this.explosionRadius, 5121);
+			// A target with several part colliders in the radius is damaged once.
+			HashSet<DestroyableObject> damaged = new HashSet<DestroyableObject>();
 			for (int i = 0; i < array.Length; i++)
 			{
 				DestroyableObject destroyableObject;
-				if (this.ColliderToTarget(array[i], out destroyableObject) && !(destroyableObject == null))
+				if (this.ColliderToTarget(array[i], out destroyableObject) && !(destroyableObject == null) && damaged.Add(destroyableObject))
 				{
 					destroyableObject.Hit(this.weapon.GetDamage(this.level), this.sender);
 				}

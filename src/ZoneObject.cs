@@ -117,6 +117,21 @@ namespace Game
 			Destroy(base.gameObject);
 		}
 
+		/// <summary>
+		/// The targets still inside stop calling back, and the material copies made in Init go too.
+		/// </summary>
+		private void OnDestroy()
+		{
+			foreach (DestroyableObject target in this.targets)
+			{
+				target.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+			}
+			for (int i = 0; i < this.AnimatedMaterials.Length; i++)
+			{
+				Destroy(this.AnimatedMaterials[i]);
+			}
+		}
+
 		private void OnTriggerEnter(Collider collider)
 		{
 			DestroyableObject target = collider.GetComponent<DestroyableObject>();
@@ -171,6 +186,7 @@ namespace Game
 		/// </summary>
 		private void OnTargetDie(DestroyableObject victim, DestroyableObject killer)
 		{
+			victim.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
 			base.StartCoroutine(this.RemoveTargetAsync(victim));
 		}
 

@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public sealed class Material
+	public sealed class Material : Object
 	{
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Color color = new Color(1f, 1f, 1f);

@@ -96,7 +96,8 @@ namespace UnityEngine
 
 		static void Trigger(IEnumerable<(SphereCollider, SphereCollider)> pairs, string message)
 		{
-			foreach (var (a, b) in pairs.ToList())
+			// A destroyed collider gets no message and is named in none, as in Unity.
+			foreach (var (a, b) in pairs.Where(p => !p.Item1.destroyed && !p.Item2.destroyed).ToList())
 			{
 				Engine.Send(a.gameObject, message, b);
 				Engine.Send(b.gameObject, message, a);

@@ -115,6 +115,9 @@ namespace Tests
 			this.Launch(bullets.GetBullet(), 0f, 50f);
 			Engine.Play(0.5f);
 			Assert.Equal(100f, enemy.Health);
+			bullets.GetBullet().Launch(new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 1f), 1, 0, 50f, 100f, this.weapon);
+			Engine.Play(0.5f);
+			Assert.Equal(100f, enemy.Health);
 			Engine.Set(part, "destroyableObject", this.player);
 			this.Launch(bullets.GetBullet(), 0f, 50f);
 			Engine.Play(0.5f);
@@ -140,6 +143,10 @@ namespace Tests
 		{
 			UnitController enemy = Scene.Unit(1, new Vector3(0f, 0f, 10f)).UnitController;
 			UnitController far = Scene.Unit(1, new Vector3(0f, 0f, 14f)).UnitController;
+			GameObject part = new GameObject("Part");
+			part.transform.position = enemy.Center;
+			part.AddComponent<SphereCollider>();
+			Engine.Set(part.AddComponent<DestroyableObjectCollider>(), "destroyableObject", enemy);
 			BulletGrenade grenade = this.Launch(Grenade(Scene.Bullets<BulletGrenade>()), 2f, 10f);
 			Engine.Play(1f);
 			Assert.Equal(70f, enemy.Health);
@@ -162,17 +169,25 @@ namespace Tests
 		public void FireZoneLeftByAGrenadeHurtsTheEnemiesInsideEachSecondUntilItExpires()
 		{
 			UnitController enemy = Scene.Unit(1, new Vector3(0f, 0f, 4f)).UnitController;
+			UnitController other = Scene.Unit(1, new Vector3(0f, 0f, -1f)).UnitController;
 			BulletGrenade grenade = Grenade(Scene.Bullets<BulletGrenade>(), "timeToExplode", 0.1f);
 			Engine.Set(grenade, "damageObject", Zone<FireObject>(3f));
 			this.Launch(grenade, 2f, 0f, 100f, Scene.Weapon(20f, 1f, 2f));
 			Engine.Play(1.1f);
 			Assert.InRange(enemy.Health, 79f, 81f);
 			Assert.Equal(100f, this.player.Health);
+			// One dies in the fire and comes back; the other is inside when the fire goes out. Their
+			// later deaths must not reach the gone zone.
+			other.Hit(100f, null);
+			other.Place(other.Center, Vector3.zero);
 			Engine.Play(1.1f);
 			float health = enemy.Health;
 			Engine.Play(0.5f);
 			Assert.Equal(health, enemy.Health);
 			Assert.Empty(Object.FindObjectsOfType<FireObject>());
+			other.Hit(100f, null);
+			enemy.Hit(100f, null);
+			Assert.False(other.IsActive || enemy.IsActive);
 		}
 
 		[Fact]

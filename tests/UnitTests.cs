@@ -154,7 +154,7 @@ namespace Tests
 		public void ScoreCounterShowsTheTeamsKillsAndTheTimeLeftWithABlinkingSeparator()
 		{
 			GameInfo.TeamKills[1] = 2;
-			Scene.Hud(125f, null);
+			ScoreCounter hud = Scene.Hud(125f, null);
 			GameObject separator = Scene.Find("seporator");
 			Assert.Equal("0 2 02:04", Scene.Text("leftText") + " " + Scene.Text("rightText") + " " + Scene.Text("minutes") + ":" + Scene.Text("seconds"));
 			Scene.Unit(1, new Vector3(10f, 0f, 0f)).UnitController.Hit(100f, this.unit.UnitController);
@@ -164,6 +164,11 @@ namespace Tests
 			Engine.Play(0.4f);
 			Assert.True(separator.activeSelf);
 			Assert.Empty(Object.FindObjectsOfType<AudioSource>());
+			Object.Destroy(hud.gameObject);
+			Engine.Play(0.42f);
+			Assert.True(separator.activeSelf);
+			Scene.Unit(1, new Vector3(10f, 0f, 0f)).UnitController.Hit(100f, this.unit.UnitController);
+			Assert.Equal("1", Scene.Text("leftText"));
 		}
 
 		[Fact]

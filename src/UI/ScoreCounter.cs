@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Default.Utils;
 using DG.Tweening;
@@ -50,10 +51,7 @@ namespace Game.UI
 			// This assumes exactly two teams, numbered 0 and 1.
 			this.enemyTeam = ((this.playerTeam == 0) ? 1 : 0);
 			this.RefreshScore();
-			GameInfo.OnScoreChange.AddListener(delegate(int team)
-			{
-				this.RefreshScore();
-			});
+			GameInfo.OnScoreChange.AddListener(new UnityAction<int>(this.OnScoreChange));
 			this.RefreshTime();
 			if (this.seporatorAnimation != null)
 			{
@@ -62,6 +60,11 @@ namespace Game.UI
 			// The separator blinks every 0.4 s, forever, and ignores time scale; an earlier loop
 			// is killed first so Init can be called again.
 			this.seporatorAnimation = DOVirtual.DelayedCall(0.4f, new TweenCallback(this.SeporatorAction), true).SetLoops(-1);
+		}
+
+		private void OnScoreChange(int team)
+		{
+			this.RefreshScore();
 		}
 
 		private void SeporatorAction()
@@ -79,6 +82,18 @@ namespace Game.UI
 		private void Update()
 		{
 			this.RefreshTime();
+		}
+
+		/// <summary>
+		/// The blinking loop and the score listener would outlive the counter otherwise.
+		/// </summary>
+		private void OnDestroy()
+		{
+			if (this.seporatorAnimation != null)
+			{
+				this.seporatorAnimation.Kill(false);
+			}
+			GameInfo.OnScoreChange.RemoveListener(new UnityAction<int>(this.OnScoreChange));
 		}
 
 		private void RefreshTime()

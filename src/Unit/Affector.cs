@@ -81,10 +81,7 @@ namespace Game.Unit
 			}
 			// If the target dies early, Stop ends the effect at once without waiting for the
 			// particles.
-			target.OnDie.AddListener(delegate(DestroyableObject victim, DestroyableObject killer)
-			{
-				this.Stop();
-			});
+			target.OnDie.AddListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
 			this.endTime = Time.fixedTime + weapon.GetAffectTime(level);
 			if (this.particles)
 			{
@@ -116,6 +113,16 @@ namespace Game.Unit
 			yield return new WaitUntil(() => ReadyToDestroy);
 			UnityEngine.Object.Destroy(base.gameObject);
 			yield break;
+		}
+
+		private void OnTargetDie(DestroyableObject victim, DestroyableObject killer)
+		{
+			this.Stop();
+		}
+
+		private void OnDestroy()
+		{
+			this.Target.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
 		}
 
 		private void Stop()
