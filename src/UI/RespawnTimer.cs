@@ -29,7 +29,7 @@ namespace Game.UI
 		{
 			if (RespawnTimer.Instance == null)
 			{
-				RespawnTimer original = Resources.Load<RespawnTimer>("UI/RespawnTimer");
+				RespawnTimer original = Resources.Load<RespawnTimer>(AssetPath);
 				RespawnTimer.Instance = UnityEngine.Object.Instantiate<RespawnTimer>(original);
 			}
 			RespawnTimer.Instance.Show(time);

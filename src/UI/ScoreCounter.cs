@@ -59,7 +59,7 @@ namespace Game.UI
 			}
 			// The separator blinks every 0.4 s, forever, and ignores time scale; an earlier loop
 			// is killed first so Init can be called again.
-			this.seporatorAnimation = DOVirtual.DelayedCall(0.4f, new TweenCallback(this.SeporatorAction), true).SetLoops(-1);
+			this.seporatorAnimation = DOVirtual.DelayedCall(seporatorInterval, new TweenCallback(this.SeporatorAction), true).SetLoops(-1);
 		}
 
 		private void OnScoreChange(int team)
