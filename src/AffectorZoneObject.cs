@@ -40,8 +40,8 @@ namespace Game
 
 		private void Awake()
 		{
-			this.onNewTarget.AddListener(new UnityAction<DestroyableObject>(this.OnNewTarget));
-			this.OnDie.AddListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnDieExplosion));
+			this.onNewTarget.AddListener(this.OnNewTarget);
+			this.OnDie.AddListener(this.OnDieExplosion);
 		}
 
 		/// <summary>
@@ -50,7 +50,7 @@ namespace Game
 		/// </summary>
 		private void OnNewTarget(DestroyableObject target)
 		{
-			UnityEngine.Object.Instantiate<Affector>(this.affector, target.transform).Init(target, base.Level, this.Weapon, this.sender);
+			UnityEngine.Object.Instantiate(this.affector, target.transform).Init(target, base.Level, this.Weapon, this.sender);
 			if (this.affectOnce)
 			{
 				this.Die(target);
@@ -64,7 +64,7 @@ namespace Game
 		{
 			if (this.explosionPrefab)
 			{
-				UnityEngine.Object.Instantiate<GameObject>(this.explosionPrefab, base.transform.position, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(-180, 180), 0f));
+				UnityEngine.Object.Instantiate(this.explosionPrefab, base.transform.position, Quaternion.Euler(0f, UnityEngine.Random.Range(-180, 180), 0f));
 			}
 		}
 	}

@@ -89,7 +89,7 @@ namespace Game
 			base.gameObject.SetActive(false);
 			// The trail lasts twice its own lifetime so it can fade. IsActive stays true until
 			// then, which keeps the pooled bullet from being reused too early.
-			DOVirtual.DelayedCall(this.trail.time * 2f, new TweenCallback(this.HideTrail), true);
+			DOVirtual.DelayedCall(this.trail.time * 2f, this.HideTrail, true);
 		}
 
 		private void HideTrail()

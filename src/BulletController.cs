@@ -25,7 +25,7 @@ namespace Game
 					return this.bullets[i];
 				}
 			}
-			BulletBase bullet = UnityEngine.Object.Instantiate<BulletBase>(this.bulletPrefab, base.transform);
+			BulletBase bullet = UnityEngine.Object.Instantiate(this.bulletPrefab, base.transform);
 			bullet.Init(this, this.particlesContainer);
 			this.bullets.Add(bullet);
 			return bullet;

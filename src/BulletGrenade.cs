@@ -47,7 +47,7 @@ namespace Game
 			base.transform.position = startPos;
 			base.transform.rotation = UnityEngine.Random.rotation;
 			this.body.velocity = this.velocity;
-			this.body.angularVelocity = new Vector3((float)UnityEngine.Random.Range(-90, 90), (float)UnityEngine.Random.Range(-90, 90), (float)UnityEngine.Random.Range(-90, 90));
+			this.body.angularVelocity = new Vector3(UnityEngine.Random.Range(-90, 90), UnityEngine.Random.Range(-90, 90), UnityEngine.Random.Range(-90, 90));
 			this.trail.Clear();
 			this.trail.transform.position = startPos;
 			this.trail.gameObject.SetActive(true);
@@ -98,7 +98,7 @@ namespace Game
 			{
 				// With a damage zone set, the zone does the damage and no direct radius damage is
 				// applied. The zone gets 1 health.
-				UnityEngine.Object.Instantiate<ZoneObject>(this.damageObject, base.transform.position, Quaternion.identity).Init(base.transform.position, Vector3.zero, 1f, this.level, this.weapon, this.sender);
+				UnityEngine.Object.Instantiate(this.damageObject, base.transform.position, Quaternion.identity).Init(base.transform.position, Vector3.zero, 1f, this.level, this.weapon, this.sender);
 				this.Hit(null, base.transform.position);
 				return;
 			}

@@ -14,7 +14,7 @@ namespace Game
 		/// </summary>
 		public static void Show(ExplosionType type, Vector3 position)
 		{
-			UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Explosions/" + type), position, Quaternion.identity);
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Explosions/" + type), position, Quaternion.identity);
 		}
 	}
 }

@@ -124,7 +124,7 @@ namespace Game
 		{
 			foreach (DestroyableObject target in this.targets)
 			{
-				target.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+				target.OnDie.RemoveListener(this.OnTargetDie);
 			}
 			for (int i = 0; i < this.AnimatedMaterials.Length; i++)
 			{
@@ -151,7 +151,7 @@ namespace Game
 				{
 					// A target's death removes it from the set, so the FixedUpdate loops in
 					// subclasses never act on a dead object.
-					target.OnDie.AddListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+					target.OnDie.AddListener(this.OnTargetDie);
 					this.targets.Add(target);
 					this.onNewTarget.Invoke(target);
 				}
@@ -174,7 +174,7 @@ namespace Game
 				bool isFriend = target.Team == this.Team;
 				if (this.Team < 0 || (this.FriendlyTarget && isFriend) || (this.EnemyTarget && !isFriend))
 				{
-					target.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+					target.OnDie.RemoveListener(this.OnTargetDie);
 					this.targets.Remove(target);
 				}
 			}
@@ -186,7 +186,7 @@ namespace Game
 		/// </summary>
 		private void OnTargetDie(DestroyableObject victim, DestroyableObject killer)
 		{
-			victim.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+			victim.OnDie.RemoveListener(this.OnTargetDie);
 			base.StartCoroutine(this.RemoveTargetAsync(victim));
 		}
 

@@ -30,7 +30,7 @@ namespace Game.UI
 			if (RespawnTimer.Instance == null)
 			{
 				RespawnTimer original = Resources.Load<RespawnTimer>(AssetPath);
-				RespawnTimer.Instance = UnityEngine.Object.Instantiate<RespawnTimer>(original);
+				RespawnTimer.Instance = UnityEngine.Object.Instantiate(original);
 			}
 			RespawnTimer.Instance.Show(time);
 		}

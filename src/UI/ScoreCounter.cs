@@ -44,14 +44,14 @@ namespace Game.UI
 
 		public void Init(float seconds, Action<bool> onTimeEnd)
 		{
-			this.endTime = SynchronizedTime.Time.AddSeconds((double)seconds);
+			this.endTime = SynchronizedTime.Time.AddSeconds(seconds);
 			this.onTimeEnd = onTimeEnd;
 			this.timeEnded = false;
 			this.playerTeam = GameInfo.PlayerUnit.UnitController.Team;
 			// This assumes exactly two teams, numbered 0 and 1.
 			this.enemyTeam = ((this.playerTeam == 0) ? 1 : 0);
 			this.RefreshScore();
-			GameInfo.OnScoreChange.AddListener(new UnityAction<int>(this.OnScoreChange));
+			GameInfo.OnScoreChange.AddListener(this.OnScoreChange);
 			this.RefreshTime();
 			if (this.seporatorAnimation != null)
 			{
@@ -59,7 +59,7 @@ namespace Game.UI
 			}
 			// The separator blinks every 0.4 s, forever, and ignores time scale; an earlier loop
 			// is killed first so Init can be called again.
-			this.seporatorAnimation = DOVirtual.DelayedCall(seporatorInterval, new TweenCallback(this.SeporatorAction), true).SetLoops(-1);
+			this.seporatorAnimation = DOVirtual.DelayedCall(seporatorInterval, this.SeporatorAction, true).SetLoops(-1);
 		}
 
 		private void OnScoreChange(int team)
@@ -93,7 +93,7 @@ namespace Game.UI
 			{
 				this.seporatorAnimation.Kill(false);
 			}
-			GameInfo.OnScoreChange.RemoveListener(new UnityAction<int>(this.OnScoreChange));
+			GameInfo.OnScoreChange.RemoveListener(this.OnScoreChange);
 		}
 
 		private void RefreshTime()

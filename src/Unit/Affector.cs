@@ -81,7 +81,7 @@ namespace Game.Unit
 			}
 			// If the target dies early, Stop ends the effect at once without waiting for the
 			// particles.
-			target.OnDie.AddListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+			target.OnDie.AddListener(this.OnTargetDie);
 			this.endTime = Time.fixedTime + weapon.GetAffectTime(level);
 			if (this.particles)
 			{
@@ -122,7 +122,7 @@ namespace Game.Unit
 
 		private void OnDestroy()
 		{
-			this.Target.OnDie.RemoveListener(new UnityAction<DestroyableObject, DestroyableObject>(this.OnTargetDie));
+			this.Target.OnDie.RemoveListener(this.OnTargetDie);
 		}
 
 		private void Stop()

@@ -141,7 +141,7 @@ namespace Game.Unit
 			DateTime now = DateTime.Now;
 			for (int i = 0; i < this.bonusList.Count; i++)
 			{
-				if ((now - this.bonusList[i].Value).TotalSeconds > (double)this.bonusList[i].Key.Time)
+				if ((now - this.bonusList[i].Value).TotalSeconds > this.bonusList[i].Key.Time)
 				{
 					this.RemoveBonus(i);
 					// Step back after RemoveAt so the next entry isn't skipped.
