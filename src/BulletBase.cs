@@ -132,15 +132,15 @@ namespace Game
 			this.startPosition = startPos;
 			// Something already touching the muzzle is hit at once; the bullet is then never shown
 			// or moved.
-			Collider[] source = Physics.OverlapSphere(startPos, 0.05f, 5121);
-			if (source != null && source.Length > 0)
+			Collider[] colliders = Physics.OverlapSphere(startPos, 0.05f, 5121);
+			if (colliders != null && colliders.Length > 0)
 			{
-				for (int i = 0; i < source.Length; i++)
+				for (int i = 0; i < colliders.Length; i++)
 				{
-					DestroyableObject destroyableObject = source[i].GetComponent<DestroyableObject>();
+					DestroyableObject destroyableObject = colliders[i].GetComponent<DestroyableObject>();
 					if (destroyableObject == null)
 					{
-						DestroyableObjectCollider destroyableObjectCollider = source[i].GetComponent<DestroyableObjectCollider>();
+						DestroyableObjectCollider destroyableObjectCollider = colliders[i].GetComponent<DestroyableObjectCollider>();
 						if (destroyableObjectCollider)
 						{
 							destroyableObject = destroyableObjectCollider.Object;
@@ -148,7 +148,7 @@ namespace Game
 					}
 					// Layer 12 colliders that belong to the sender's team are ignored, and so is
 					// the sender itself.
-					if (!(destroyableObject == null) && !(destroyableObject == sender) && (destroyableObject.gameObject.layer != 12 || destroyableObject.Team != senderTeam))
+					if (destroyableObject != null && destroyableObject != sender && (destroyableObject.gameObject.layer != 12 || destroyableObject.Team != senderTeam))
 					{
 						this.Hit(destroyableObject, startPos);
 						return;
@@ -196,9 +196,8 @@ namespace Game
 				Utils.SortRaycastResult(raycastHits);
 				for (int i = 0; i < raycastHits.Length; i++)
 				{
-					Collider col = raycastHits[i].collider;
 					DestroyableObject obj;
-					if (this.ColliderToTarget(col, out obj))
+					if (this.ColliderToTarget(raycastHits[i].collider, out obj))
 					{
 						this.Hit(obj, raycastHits[i].point);
 						return true;

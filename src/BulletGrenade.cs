@@ -102,13 +102,13 @@ namespace Game
 				this.Hit(null, base.transform.position);
 				return;
 			}
-			Collider[] array = Physics.OverlapSphere(base.transform.position, this.explosionRadius, 5121);
+			Collider[] colliders = Physics.OverlapSphere(base.transform.position, this.explosionRadius, 5121);
 			// A target with several part colliders in the radius is damaged once.
 			HashSet<DestroyableObject> damaged = new HashSet<DestroyableObject>();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < colliders.Length; i++)
 			{
 				DestroyableObject destroyableObject;
-				if (this.ColliderToTarget(array[i], out destroyableObject) && !(destroyableObject == null) && damaged.Add(destroyableObject))
+				if (this.ColliderToTarget(colliders[i], out destroyableObject) && destroyableObject != null && damaged.Add(destroyableObject))
 				{
 					destroyableObject.Hit(this.weapon.GetDamage(this.level), this.sender);
 				}

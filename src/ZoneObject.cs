@@ -194,7 +194,6 @@ namespace Game
 		{
 			yield return null;
 			this.targets.Remove(target);
-			yield break;
 		}
 	}
 }

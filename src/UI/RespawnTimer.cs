@@ -29,8 +29,7 @@ namespace Game.UI
 		{
 			if (RespawnTimer.Instance == null)
 			{
-				RespawnTimer original = Resources.Load<RespawnTimer>(AssetPath);
-				RespawnTimer.Instance = UnityEngine.Object.Instantiate(original);
+				RespawnTimer.Instance = UnityEngine.Object.Instantiate(Resources.Load<RespawnTimer>(AssetPath));
 			}
 			RespawnTimer.Instance.Show(time);
 		}
@@ -64,7 +63,6 @@ namespace Game.UI
 			}
 			base.gameObject.SetActive(false);
 			this.countdownRoutine = null;
-			yield break;
 		}
 
 		private YieldInstruction waitSecond = new WaitForSeconds(1f);

@@ -89,10 +89,10 @@ namespace Game.Unit
 				// can fade out before the object is destroyed.
 				this.OnFinish.AddListener(delegate
 				{
-					ParticleSystem[] componentsInChildren = this.particles.GetComponentsInChildren<ParticleSystem>();
-					for (int i = 0; i < componentsInChildren.Length; i++)
+					ParticleSystem[] particleSystems = this.particles.GetComponentsInChildren<ParticleSystem>();
+					for (int i = 0; i < particleSystems.Length; i++)
 					{
-						ParticleSystem.EmissionModule emission = componentsInChildren[i].emission;
+						ParticleSystem.EmissionModule emission = particleSystems[i].emission;
 						emission.enabled = false;
 					}
 				});
@@ -112,7 +112,6 @@ namespace Game.Unit
 			// The object is destroyed once ReadyToDestroy holds.
 			yield return new WaitUntil(() => ReadyToDestroy);
 			UnityEngine.Object.Destroy(base.gameObject);
-			yield break;
 		}
 
 		private void OnTargetDie(DestroyableObject victim, DestroyableObject killer)
