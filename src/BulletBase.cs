@@ -1,4 +1,3 @@
-using System;
 using Default.Utils;
 using DG.Tweening;
 using UnityEngine;

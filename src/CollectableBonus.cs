@@ -8,7 +8,7 @@ namespace Game
 		[SerializeField]
 		private UnitParams.Bonus bonus;
 
-		public override void Collect(Unit.UnitObject unit)
+		public override void Collect(UnitObject unit)
 		{
 			// The bonus is stacked onto the multipliers. Refresh removes it once its Time has
 			// passed.

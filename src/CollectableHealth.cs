@@ -12,7 +12,7 @@ namespace Game
 		[SerializeField]
 		private bool owerHealth;
 
-		public override void Collect(Unit.UnitObject unit)
+		public override void Collect(UnitObject unit)
 		{
 			// With owerHealth set, the heal may go past maximum health, if Heal honours that flag.
 			unit.UnitController.Heal(this.health, null, this.owerHealth);
