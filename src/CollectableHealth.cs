@@ -14,7 +14,7 @@ namespace Game
 
 		public override void Collect(UnitObject unit)
 		{
-			// With owerHealth set, the heal may go past maximum health, if Heal honours that flag.
+			// With owerHealth set, the heal may go past maximum health.
 			unit.UnitController.Heal(this.health, null, this.owerHealth);
 			ExplosionController.Show(ExplosionController.ExplosionType.PickHeal, base.transform.position);
 			SoundManager.Play("success-03", false);

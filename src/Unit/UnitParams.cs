@@ -49,7 +49,7 @@ namespace Game.Unit
 			get
 			{
 				float result;
-				return this.Modify((!this.initials.TryGetValue(param, out result)) ? 1f : result, param);
+				return this.Modify(this.initials.TryGetValue(param, out result) ? result : 1f, param);
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace Game.Unit
 		public float GetMultiplier(UnitParams.ParamType param)
 		{
 			float result;
-			return (!this.multipliers.TryGetValue(param, out result)) ? 1f : result;
+			return this.multipliers.TryGetValue(param, out result) ? result : 1f;
 		}
 
 		public void SetAdditive(UnitParams.ParamType param, float amount)
@@ -95,7 +95,7 @@ namespace Game.Unit
 		public float GetAdditive(UnitParams.ParamType param)
 		{
 			float result;
-			return (!this.additives.TryGetValue(param, out result)) ? 0f : result;
+			return this.additives.TryGetValue(param, out result) ? result : 0f;
 		}
 
 		public void AddBonus(UnitParams.Bonus bonus)

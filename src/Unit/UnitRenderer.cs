@@ -75,7 +75,7 @@ namespace Game.Unit
 					// The transparency is set through the shader's "_Alpha": 0.5 when see-through,
 					// 1 otherwise. Reading .materials makes copies of the materials for each
 					// renderer.
-					this.renderers[i].materials[j].SetFloat("_Alpha", (!state) ? 1f : hideAlpha);
+					this.renderers[i].materials[j].SetFloat("_Alpha", state ? hideAlpha : 1f);
 				}
 			}
 		}
